@@ -138,17 +138,17 @@ namespace Fennelia.MapGenerator.Utilities
 			float3 p2 = new float3(  to.x + perpendicularDir.x * thickness / 2  , depthOffset, to.z + perpendicularDir.z * thickness / 2);
 			float3 p3 = new float3(  to.x - perpendicularDir.x * thickness / 2, depthOffset, to.z - perpendicularDir.z * thickness / 2);
 			
-			float3 n0 = new float3(0, 1, 0);
+			float3 normal = new float3(0, 1, 0);
 
 			AddTriangle(
-				p0, n0, float4.zero, color,
-				p1, n0, float4.zero, color,
-				p3, n0, float4.zero, color
+				p0, normal, float4.zero, color,
+				p1, normal, float4.zero, color,
+				p3, normal, float4.zero, color
 			);
 			AddTriangle(
-				p0, n0, float4.zero, color,
-				p3, n0, float4.zero, color,
-				p2, n0, float4.zero, color
+				p0, normal, float4.zero, color,
+				p3, normal, float4.zero, color,
+				p2, normal, float4.zero, color
 			);
 		}
 		
@@ -164,7 +164,7 @@ namespace Fennelia.MapGenerator.Utilities
 				return position + new float3(math.cos(circleRadian) * radius, 0, math.sin(circleRadian) * radius);
 			}
 			
-			float3 n0 = new float3(0, 1, 0);
+			float3 normal = new float3(0, 1, 0);
 			
 			for (int i = 0; i < sides; i++)
 			{
@@ -172,9 +172,9 @@ namespace Fennelia.MapGenerator.Utilities
 				float3 p1 = GetCirclePosition(i + 1);
 
 				AddTriangle(
-					position, n0, float4.zero, color,
-					p1, n0, float4.zero, color,
-					p0, n0, float4.zero, color
+					position, normal, float4.zero, color,
+					p1, normal, float4.zero, color,
+					p0, normal, float4.zero, color
 				);
 			}
 		}
